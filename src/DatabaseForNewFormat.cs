@@ -1,0 +1,61 @@
+using System;
+using System.Reflection;
+using System.Data;
+using MTeScaleServer.Utility;
+
+namespace MTeScaleServer.DatabaseManager
+{
+    public class DatabaseForNewFormat : AbstractDatabase
+    {
+        public DatabaseForNewFormat():base()
+        {
+            // Without an open connection no handlers are registered, so any later InsertData call
+            // fails on a missing key.
+            if (_dbConnection.State != ConnectionState.Open)
+                return;
+            
+            // Scans every configured assembly for concrete direct subclasses of
+            // AbstractNewFormatTable; deeper subclasses are not picked up.
+            foreach (Assembly ass in ApplicationSettings.Instance.AssemblyList.Values)
+            {
+                // A failure loading or creating types in one assembly skips only the rest of that
+                // assembly.
+                try
+                {
+                    Type[] types = ass.GetTypes();
+
+                    foreach (Type T in types)
+                    {
+
+                        if (T.IsClass && !T.IsAbstract && T.BaseType == typeof(AbstractNewFormatTable))
+                        {
+                            Assembly ass1 = Assembly.Load(T.Assembly.FullName);
+                            string strCls = T.FullName;
+                            object[] cls = { _dbConnection };
+
+                            AbstractNewFormatTable tabobject = (AbstractNewFormatTable)ass1.CreateInstance(strCls, false, BindingFlags.Default, null, cls, null, null);
+
+                            // Keys are "newformat" plus the lower-cased scale type; the first
+                            // handler found for a scale type wins and later duplicates are
+                            // ignored.
+                            if (!_tableList.ContainsKey("newformat" + tabobject.ScaleType.ToLower()))
+                                _tableList.Add("newformat" + tabobject.ScaleType.ToLower(), tabobject);
+                        }
+                    }
+                }
+                catch (Exception)
+                { }
+            }
+        }
+
+        #region IDatabase Members
+
+        public override bool InsertData(Utility.IStruct recvData, string sequenceNumber, string scaleType, ref string display)
+        {
+            // The key is lower-cased the same way as at registration, so the scale type match
+            // ignores case; an unknown type throws KeyNotFoundException.
+            return _tableList["newformat" + scaleType.ToLower()].InsertData(recvData, sequenceNumber, ref display);
+        }
+        #endregion
+    }
+}
