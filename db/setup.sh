@@ -12,9 +12,9 @@ fi
 read -r version cluster port _ < <(pg_lsclusters -h | head -n 1)
 pg_ctlcluster "$version" "$cluster" status >/dev/null || pg_ctlcluster "$version" "$cluster" start -- -o "-c listen_addresses=127.0.0.1"
 
-sql() { runuser -u postgres -- psql -p "$port" -v ON_ERROR_STOP=1 -qtAc "$1"; }
-[ -n "$(sql "SELECT 1 FROM pg_roles WHERE rolname = 'mtescale'")" ] || sql "CREATE ROLE mtescale LOGIN PASSWORD 'mtescale'"
-[ -n "$(sql "SELECT 1 FROM pg_database WHERE datname = 'mtescale'")" ] || sql "CREATE DATABASE mtescale OWNER mtescale"
+sql() { runuser -u postgres -- psql -p "$port" -v ON_ERROR_STOP=1 -qtA "$@"; }
+[ -n "$(sql -c "SELECT 1 FROM pg_roles WHERE rolname = 'mtescale'")" ] || sql -c "CREATE ROLE mtescale LOGIN PASSWORD 'mtescale'"
+[ -n "$(sql -c "SELECT 1 FROM pg_database WHERE datname = 'mtescale'")" ] || sql -c "CREATE DATABASE mtescale OWNER mtescale"
 
 odbcinst -i -s -l -r >/dev/null <<DSN
 [MTeScale]
@@ -23,3 +23,7 @@ Servername=127.0.0.1
 Port=$port
 Database=mtescale
 DSN
+
+# The example's table, made once.
+[ -n "$(sql -d mtescale -c "SELECT to_regclass('tradeinfo_btwin')")" ] || \
+    PGPASSWORD=mtescale psql -h 127.0.0.1 -p "$port" -U mtescale -d mtescale -v ON_ERROR_STOP=1 -q -f "$(dirname "$0")/example.sql"
