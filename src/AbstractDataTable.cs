@@ -56,23 +56,23 @@ namespace MTeScaleServer.DatabaseManager
                     Directory.CreateDirectory(ApplicationSettings.Instance.AppSettings.TxtFilePath);
                 }
 
-                if (!Directory.Exists(ApplicationSettings.Instance.AppSettings.TxtFilePath + "\\" + dt.ToString("yyyy")))
+                if (!Directory.Exists(ApplicationSettings.Instance.AppSettings.TxtFilePath + Path.DirectorySeparatorChar + dt.ToString("yyyy")))
                 {
-                    Directory.CreateDirectory(ApplicationSettings.Instance.AppSettings.TxtFilePath + "\\" + dt.ToString("yyyy"));
+                    Directory.CreateDirectory(ApplicationSettings.Instance.AppSettings.TxtFilePath + Path.DirectorySeparatorChar + dt.ToString("yyyy"));
                 }
 
-                if (!Directory.Exists(ApplicationSettings.Instance.AppSettings.TxtFilePath + "\\" + dt.ToString("yyyy") + "\\" + dt.ToString("MM")))
+                if (!Directory.Exists(ApplicationSettings.Instance.AppSettings.TxtFilePath + Path.DirectorySeparatorChar + dt.ToString("yyyy") + Path.DirectorySeparatorChar + dt.ToString("MM")))
                 {
-                    Directory.CreateDirectory(ApplicationSettings.Instance.AppSettings.TxtFilePath + "\\" + dt.ToString("yyyy") + "\\" + dt.ToString("MM"));
+                    Directory.CreateDirectory(ApplicationSettings.Instance.AppSettings.TxtFilePath + Path.DirectorySeparatorChar + dt.ToString("yyyy") + Path.DirectorySeparatorChar + dt.ToString("MM"));
                 }
 
 
-                // Path is root\yyyy\MM\{dataType}_dd.csv, so each data type gets one file per day,
-                // e.g. root\2024\03\Label_07.csv for a label record on the 7th.
+                // Path is root/yyyy/MM/{dataType}_dd.csv with the system's separator, so each data
+                // type gets one file per day, e.g. root/2024/03/Label_07.csv for a label record on the 7th.
                 string filePath =
-                    ApplicationSettings.Instance.AppSettings.TxtFilePath + "\\" +
-                    dt.ToString("yyyy") + "\\" + dt.ToString("MM") +
-                    "\\" + dataType + "_" + dt.ToString("dd") +
+                    ApplicationSettings.Instance.AppSettings.TxtFilePath + Path.DirectorySeparatorChar +
+                    dt.ToString("yyyy") + Path.DirectorySeparatorChar + dt.ToString("MM") +
+                    Path.DirectorySeparatorChar + dataType + "_" + dt.ToString("dd") +
                     ".csv";
 
                 //title
