@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Globalization;
 using MTeScaleServer.DatabaseManager;
 using MTeScaleServer.Utility;
@@ -27,7 +28,7 @@ namespace MTeScaleServer.Example
             _scaleType = "bTwin";
         }
 
-        protected override System.Data.Common.DbDataAdapter GetDbDataAdapter()
+        protected override DbDataAdapter GetDbDataAdapter()
         {
             return _dbConnection.GetDbDataAdapter(_tableName);
         }
