@@ -87,33 +87,37 @@ namespace MTeScaleServer.DatabaseManager
                     }
 
 
-                    // The header is written only when the day's file does not exist yet; write
-                    // errors are swallowed so a failed CSV write never blocks the database insert.
-                    StreamWriter sw = new StreamWriter(filePath, true, System.Text.Encoding.Default);
+                    // The header is written only when the day's file does not exist yet; open
+                    // and write errors are swallowed so a failed CSV write never blocks the database insert.
+                    StreamWriter sw = null;
                     try
                     {
+                        sw = new StreamWriter(filePath, true, System.Text.Encoding.Default);
                         sw.WriteLine(recvDataTitle);
                     }
                     catch (Exception)
                     { }
                     finally
                     {
-                        sw.Close();
+                        if (sw != null)
+                            sw.Close();
                     }
                 }
 
                 // Opened in append mode with the system default encoding; every record adds one
                 // line.
-                StreamWriter sw2 = new StreamWriter(filePath, true, System.Text.Encoding.Default);
+                StreamWriter sw2 = null;
                 try
                 {
+                    sw2 = new StreamWriter(filePath, true, System.Text.Encoding.Default);
                     sw2.WriteLine(recvDataString);
                 }
                 catch (Exception)
                 { }
                 finally
                 {
-                    sw2.Close();
+                    if (sw2 != null)
+                        sw2.Close();
                 }
 
                 return recvDataString;

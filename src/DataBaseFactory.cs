@@ -47,7 +47,11 @@ namespace MTeScaleServer.DatabaseManager
             if (!tmpDBConn.ConnectionOpen())
                 return ApplicationSettings.Instance.AppSettings.DatabaseFormat;
             else
-                return tmpDBConn.GetDatabaseVersion();
+            {
+                string databaseVersion = tmpDBConn.GetDatabaseVersion();
+                tmpDBConn.ConnectionClose();
+                return databaseVersion;
+            }
         }
     }
 }

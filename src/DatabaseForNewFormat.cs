@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Data;
 using MTeScaleServer.Utility;
+using PRIRONOR.Framework.LogManager;
 
 namespace MTeScaleServer.DatabaseManager
 {
@@ -43,8 +44,10 @@ namespace MTeScaleServer.DatabaseManager
                         }
                     }
                 }
-                catch (Exception)
-                { }
+                catch (Exception ex)
+                {
+                    MTLogger.WriteLog(ex.Message, ex, LogLevel.LOG_LEVEL_ERROR);
+                }
             }
         }
 

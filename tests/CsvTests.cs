@@ -28,6 +28,12 @@ namespace MTeScaleServer.DatabaseManager.Tests
                 DateTime now = DateTime.Now;
                 string file = Path.Combine(settings.TxtFilePath, now.ToString("yyyy"), now.ToString("MM"), "TestScale_" + now.ToString("dd") + ".csv");
                 Assert.Equal(new[] { "sequencenumber,name,", "2,pear,", "3,plum," }, File.ReadAllLines(file));
+
+                // A day's file that another writer holds costs the CSV line only, not the record.
+                using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    Assert.True(handler.InsertData(new TestRecord { Name = "fig" }, "4", ref display));
+                Assert.Equal("4,fig,", display);
+                Assert.Equal(3, File.ReadAllLines(file).Length);
             }
             finally
             {
