@@ -17,30 +17,26 @@ namespace MTeScaleServer.DatabaseManager
             
             // Scans every configured assembly for concrete direct subclasses of
             // AbstractNewFormatTable; deeper subclasses are not picked up.
-            foreach (Assembly ass in ApplicationSettings.Instance.AssemblyList.Values)
+            foreach (Assembly assembly in ApplicationSettings.Instance.AssemblyList.Values)
             {
                 // A failure loading or creating types in one assembly skips only the rest of that
                 // assembly.
                 try
                 {
-                    Type[] types = ass.GetTypes();
+                    Type[] types = assembly.GetTypes();
 
-                    foreach (Type T in types)
+                    foreach (Type type in types)
                     {
 
-                        if (T.IsClass && !T.IsAbstract && T.BaseType == typeof(AbstractNewFormatTable))
+                        if (type.IsClass && !type.IsAbstract && type.BaseType == typeof(AbstractNewFormatTable))
                         {
-                            Assembly ass1 = Assembly.Load(T.Assembly.FullName);
-                            string strCls = T.FullName;
-                            object[] cls = { _dbConnection };
-
-                            AbstractNewFormatTable tabobject = (AbstractNewFormatTable)ass1.CreateInstance(strCls, false, BindingFlags.Default, null, cls, null, null);
+                            AbstractNewFormatTable table = (AbstractNewFormatTable)assembly.CreateInstance(type.FullName, false, BindingFlags.Default, null, new object[] { _dbConnection }, null, null);
 
                             // Keys are "newformat" plus the lower-cased scale type; the first
                             // handler found for a scale type wins and later duplicates are
                             // ignored.
-                            if (!_tableList.ContainsKey("newformat" + tabobject.ScaleType.ToLower()))
-                                _tableList.Add("newformat" + tabobject.ScaleType.ToLower(), tabobject);
+                            if (!_tableList.ContainsKey("newformat" + table.ScaleType.ToLower()))
+                                _tableList.Add("newformat" + table.ScaleType.ToLower(), table);
                         }
                     }
                 }

@@ -20,25 +20,21 @@ namespace MTeScaleServer.DatabaseManager
             if (_dbConnection.State != ConnectionState.Open)
                 return;
             
-            foreach (Assembly ass in ApplicationSettings.Instance.AssemblyList.Values)
+            foreach (Assembly assembly in ApplicationSettings.Instance.AssemblyList.Values)
             {
-                Type[] types = ass.GetTypes();
+                Type[] types = assembly.GetTypes();
 
-                foreach (Type T in types)
+                foreach (Type type in types)
                 {                   
 
-                    if (T.IsClass && !T.IsAbstract && T.BaseType == typeof(AbstractOldFormatTable))
+                    if (type.IsClass && !type.IsAbstract && type.BaseType == typeof(AbstractOldFormatTable))
                     {
-                        Assembly ass1 = Assembly.Load(T.Assembly.FullName);
-                        string strCls = T.FullName;
-                        object[] cls = { _dbConnection };
-
-                        AbstractOldFormatTable tabobject = (AbstractOldFormatTable)ass1.CreateInstance(strCls, false, BindingFlags.Default, null, cls, null, null);
+                        AbstractOldFormatTable table = (AbstractOldFormatTable)assembly.CreateInstance(type.FullName, false, BindingFlags.Default, null, new object[] { _dbConnection }, null, null);
 
                         // Keys are "oldformat" plus the lower-cased scale type; only the first
                         // handler for a scale type is kept.
-                        if (!_tableList.ContainsKey("oldformat" + tabobject.ScaleType.ToLower()))
-                            _tableList.Add("oldformat" + tabobject.ScaleType.ToLower(), tabobject);
+                        if (!_tableList.ContainsKey("oldformat" + table.ScaleType.ToLower()))
+                            _tableList.Add("oldformat" + table.ScaleType.ToLower(), table);
                     }
                 }
 
