@@ -14,16 +14,16 @@ namespace MTeScaleServer.DatabaseManager
         /// </summary>
         public static IDBConnection CreateDBConnection(string dBConnectionType)
         {
-            Assembly ass = Assembly.Load("MTeScaleServer.DatabaseManager");
-            return (IDBConnection)ass.CreateInstance("MTeScaleServer.DatabaseManager.DBConnectionFor" + dBConnectionType, true);
+            Assembly assembly = Assembly.Load("MTeScaleServer.DatabaseManager");
+            return (IDBConnection)assembly.CreateInstance("MTeScaleServer.DatabaseManager.DBConnectionFor" + dBConnectionType, true);
         }
 
         public static IDatabase CreateDatabase(string databaseFormat)
         {
-            Assembly ass = Assembly.Load("MTeScaleServer.DatabaseManager");
+            Assembly assembly = Assembly.Load("MTeScaleServer.DatabaseManager");
             // The format must match a class suffix, e.g. "OldFormat" gives DatabaseForOldFormat;
             // an unknown format gives null.
-            return (IDatabase)ass.CreateInstance("MTeScaleServer.DatabaseManager.DatabaseFor" + databaseFormat);
+            return (IDatabase)assembly.CreateInstance("MTeScaleServer.DatabaseManager.DatabaseFor" + databaseFormat);
         }
 
         public static IDatabase CreateDatabase()
@@ -34,8 +34,8 @@ namespace MTeScaleServer.DatabaseManager
             if (databaseVersion == "")
                 return null;
             
-            Assembly ass = Assembly.Load("MTeScaleServer.DatabaseManager");
-            return (IDatabase)ass.CreateInstance("MTeScaleServer.DatabaseManager.DatabaseFor" + databaseVersion);
+            Assembly assembly = Assembly.Load("MTeScaleServer.DatabaseManager");
+            return (IDatabase)assembly.CreateInstance("MTeScaleServer.DatabaseManager.DatabaseFor" + databaseVersion);
         }
 
         private static string GetDatabaseVersion()
@@ -43,7 +43,7 @@ namespace MTeScaleServer.DatabaseManager
 
             // Uses a temporary connection only to detect the layout; the database object opens its
             // own connection afterwards.
-            AbstractDBConnection tmpDBConn = (AbstractDBConnection)CreateDBConnection(ApplicationSettings.Instance.AppSettings.ProviderName);
+            IDBConnection tmpDBConn = CreateDBConnection(ApplicationSettings.Instance.AppSettings.ProviderName);
             if (!tmpDBConn.ConnectionOpen())
                 return ApplicationSettings.Instance.AppSettings.DatabaseFormat;
             else
