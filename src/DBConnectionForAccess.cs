@@ -86,14 +86,14 @@ namespace MTeScaleServer.DatabaseManager
             {
                 // Returns no rows; the query exists only so the command builder can read the table
                 // schema.
-                OleDbDataAdapter cmd = new OleDbDataAdapter("Select * from " + tableName + " where 0<>0 ", (OleDbConnection)_dbConnection);
-                OleDbCommandBuilder cb = new OleDbCommandBuilder(cmd);
+                OleDbDataAdapter adapter = new OleDbDataAdapter("Select * from " + tableName + " where 0<>0 ", (OleDbConnection)_dbConnection);
+                OleDbCommandBuilder cb = new OleDbCommandBuilder(adapter);
 
-                cmd.InsertCommand = cb.GetInsertCommand();
-                cmd.DeleteCommand = cb.GetDeleteCommand();
-                cmd.UpdateCommand = cb.GetUpdateCommand();
+                adapter.InsertCommand = cb.GetInsertCommand();
+                adapter.DeleteCommand = cb.GetDeleteCommand();
+                adapter.UpdateCommand = cb.GetUpdateCommand();
 
-                return cmd;
+                return adapter;
             }
             catch (Exception ex)
             {
@@ -108,14 +108,14 @@ namespace MTeScaleServer.DatabaseManager
             try
             {
                 // Selects every row, so Fill loads the full table into memory.
-                OleDbDataAdapter cmd = new OleDbDataAdapter("Select * from " + tableName, (OleDbConnection)_dbConnection);
-                OleDbCommandBuilder cb = new OleDbCommandBuilder(cmd);
+                OleDbDataAdapter adapter = new OleDbDataAdapter("Select * from " + tableName, (OleDbConnection)_dbConnection);
+                OleDbCommandBuilder cb = new OleDbCommandBuilder(adapter);
 
-                cmd.InsertCommand = cb.GetInsertCommand();
-                cmd.DeleteCommand = cb.GetDeleteCommand();
-                cmd.UpdateCommand = cb.GetUpdateCommand();
+                adapter.InsertCommand = cb.GetInsertCommand();
+                adapter.DeleteCommand = cb.GetDeleteCommand();
+                adapter.UpdateCommand = cb.GetUpdateCommand();
 
-                return cmd;
+                return adapter;
             }
             catch (Exception ex)
             {

@@ -25,8 +25,8 @@ namespace MTeScaleServer.DatabaseManager
         public override bool ConnectionOpen()
         {
             // For ODBC the Database setting is used as the DSN name; DataSource is not used.
-            string data = "DSN=" + Database + ";UID=" + UserName + ";PWD=" + Password;
-            _dbConnection.ConnectionString = data;
+            string connectStr = "DSN=" + Database + ";UID=" + UserName + ";PWD=" + Password;
+            _dbConnection.ConnectionString = connectStr;
 
             return base.ConnectionOpen();
         }
@@ -89,14 +89,14 @@ namespace MTeScaleServer.DatabaseManager
             {
                 // "where 0<>0" returns no rows but gives the schema the command builder needs for
                 // insert, update and delete commands.
-                OdbcDataAdapter cmd = new OdbcDataAdapter("Select * from " + tableName + " where 0<>0 ", (OdbcConnection)_dbConnection);
-                OdbcCommandBuilder cb = new OdbcCommandBuilder(cmd);
+                OdbcDataAdapter adapter = new OdbcDataAdapter("Select * from " + tableName + " where 0<>0 ", (OdbcConnection)_dbConnection);
+                OdbcCommandBuilder cb = new OdbcCommandBuilder(adapter);
 
-                cmd.InsertCommand = cb.GetInsertCommand();
-                cmd.DeleteCommand = cb.GetDeleteCommand();
-                cmd.UpdateCommand = cb.GetUpdateCommand();
+                adapter.InsertCommand = cb.GetInsertCommand();
+                adapter.DeleteCommand = cb.GetDeleteCommand();
+                adapter.UpdateCommand = cb.GetUpdateCommand();
 
-                return cmd;
+                return adapter;
             }
             catch (Exception ex)
             {
@@ -112,14 +112,14 @@ namespace MTeScaleServer.DatabaseManager
             try
             {
                 // Same as GetDbDataAdapter but selects all rows, so Fill loads the whole table.
-                OdbcDataAdapter cmd = new OdbcDataAdapter("Select * from " + tableName, (OdbcConnection)_dbConnection);
-                OdbcCommandBuilder cb = new OdbcCommandBuilder(cmd);
+                OdbcDataAdapter adapter = new OdbcDataAdapter("Select * from " + tableName, (OdbcConnection)_dbConnection);
+                OdbcCommandBuilder cb = new OdbcCommandBuilder(adapter);
 
-                cmd.InsertCommand = cb.GetInsertCommand();
-                cmd.DeleteCommand = cb.GetDeleteCommand();
-                cmd.UpdateCommand = cb.GetUpdateCommand();
+                adapter.InsertCommand = cb.GetInsertCommand();
+                adapter.DeleteCommand = cb.GetDeleteCommand();
+                adapter.UpdateCommand = cb.GetUpdateCommand();
 
-                 return cmd;
+                return adapter;
             }
             catch (Exception ex)
             {

@@ -92,14 +92,14 @@ namespace MTeScaleServer.DatabaseManager
             try
             {
                 // The always-false filter returns only the schema that the command builder needs.
-                SqlDataAdapter cmd = new SqlDataAdapter("Select * from " + tableName +" where 0<>0 ", (SqlConnection)_dbConnection);
-                SqlCommandBuilder cb = new SqlCommandBuilder(cmd);
+                SqlDataAdapter adapter = new SqlDataAdapter("Select * from " + tableName +" where 0<>0 ", (SqlConnection)_dbConnection);
+                SqlCommandBuilder cb = new SqlCommandBuilder(adapter);
 
-                cmd.InsertCommand = cb.GetInsertCommand();
-                cmd.DeleteCommand = cb.GetDeleteCommand();
-                cmd.UpdateCommand = cb.GetUpdateCommand(); 
+                adapter.InsertCommand = cb.GetInsertCommand();
+                adapter.DeleteCommand = cb.GetDeleteCommand();
+                adapter.UpdateCommand = cb.GetUpdateCommand(); 
                 
-                return cmd;
+                return adapter;
             }
             catch (Exception ex)
             {
@@ -115,14 +115,14 @@ namespace MTeScaleServer.DatabaseManager
         {
             try
             {
-                SqlDataAdapter cmd = new SqlDataAdapter("Select * from " + tableName, (SqlConnection)_dbConnection);
-                SqlCommandBuilder cb = new SqlCommandBuilder(cmd);
+                SqlDataAdapter adapter = new SqlDataAdapter("Select * from " + tableName, (SqlConnection)_dbConnection);
+                SqlCommandBuilder cb = new SqlCommandBuilder(adapter);
 
-                cmd.InsertCommand = cb.GetInsertCommand();
-                cmd.DeleteCommand = cb.GetDeleteCommand();
-                cmd.UpdateCommand = cb.GetUpdateCommand();
+                adapter.InsertCommand = cb.GetInsertCommand();
+                adapter.DeleteCommand = cb.GetDeleteCommand();
+                adapter.UpdateCommand = cb.GetUpdateCommand();
 
-                return cmd;
+                return adapter;
             }
             catch (Exception ex)
             {
