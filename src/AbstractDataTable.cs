@@ -83,7 +83,7 @@ namespace MTeScaleServer.DatabaseManager
                     string recvDataTitle = "";
                     foreach (DbParameter par in dbCommand.Parameters)
                     {
-                        recvDataTitle += par.SourceColumn.ToString() + ",";
+                        recvDataTitle += par.SourceColumn + ",";
                     }
 
 
@@ -92,7 +92,7 @@ namespace MTeScaleServer.DatabaseManager
                     StreamWriter sw = null;
                     try
                     {
-                        sw = new StreamWriter(filePath, true, System.Text.Encoding.Default);
+                        sw = new StreamWriter(filePath, true, Encoding.Default);
                         sw.WriteLine(recvDataTitle);
                     }
                     catch (Exception)
@@ -109,7 +109,7 @@ namespace MTeScaleServer.DatabaseManager
                 StreamWriter sw2 = null;
                 try
                 {
-                    sw2 = new StreamWriter(filePath, true, System.Text.Encoding.Default);
+                    sw2 = new StreamWriter(filePath, true, Encoding.Default);
                     sw2.WriteLine(recvDataString);
                 }
                 catch (Exception)
